@@ -1,0 +1,17 @@
+CREATE TABLE [Client] (
+    name TEXT COLLATE NOCASE,
+    id_number TEXT COLLATE NOCASE,
+    phone TEXT COLLATE NOCASE,
+    work_place TEXT COLLATE NOCASE,
+    gender TEXT COLLATE NOCASE,
+    category TEXT COLLATE NOCASE
+);
+
+CREATE TABLE [Client2] (
+    name TEXT COLLATE NOCASE,
+    id_number TEXT COLLATE NOCASE,
+    phone TEXT COLLATE NOCASE,
+    work_place TEXT COLLATE NOCASE,
+    gender TEXT COLLATE NOCASE,
+    category TEXT COLLATE NOCASE
+);
