@@ -44,9 +44,8 @@ namespace WindowsFormsApplication1
         }
 
         /// <summary>
-        /// Looks up the search text as an id_number in [Client]. The name lookup in [Client2] runs
-        /// only when this block throws. When the query succeeds but finds no row, the message box
-        /// is shown and [Client2] is not tried.
+        /// Looks up the search text as an id_number in [Client]. When no row is found, or the
+        /// query throws, the text is looked up as a name in [Client2].
         /// </summary>
         public void clientSearch()
         {
@@ -76,8 +75,8 @@ namespace WindowsFormsApplication1
                 }
                 else
                 {
-                    MessageBox.Show("Client Does not Exist...!", "Confirmation Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     this.con.Close();
+                    this.clientSearchAdultJunior();
                 }
             }
             catch (Exception)
@@ -113,7 +112,7 @@ namespace WindowsFormsApplication1
                         // specificClientAdultJunior filters the grid by the search text as a name,
                         // so the grid shows the rows with that name.
                         this.con.Close();
-                        this.specificClient();
+                        this.specificClientAdultJunior();
                     }
                     else
                     {
@@ -221,10 +220,8 @@ namespace WindowsFormsApplication1
                     sqlCommand.Parameters.AddWithValue("@work_place", this.txt_Client_WorkPlace.Text.ToUpper());
                     sqlCommand.Parameters.AddWithValue("@gender", this.comboClientGender.Text.ToUpper());
                     sqlCommand.Parameters.AddWithValue("@category", this.comboCategory.Text.ToUpper());
-                    // The key is passed without upper-casing, unlike the stored values. It matches
-                    // only if the text in the box has the same case as the stored ID; the ID is
-                    // upper-cased when it is inserted.
-                    sqlCommand.Parameters.AddWithValue("@id_number", this.txt_Client_ID.Text);
+                    // The key is upper-cased as the ID was when it was inserted.
+                    sqlCommand.Parameters.AddWithValue("@id_number", this.txt_Client_ID.Text.ToUpper());
                     sqlCommand.ExecuteNonQuery();
                     this.con.Close();
                     this.Display_Clients();
@@ -253,9 +250,8 @@ namespace WindowsFormsApplication1
                     command.Parameters.AddWithValue("@work_place", this.txt_Client_WorkPlace.Text.ToUpper());
                     command.Parameters.AddWithValue("@gender", this.comboClientGender.Text.ToUpper());
                     command.Parameters.AddWithValue("@category", this.comboCategory.Text.ToUpper());
-                    // The name is the key here and is not upper-cased, while inserts store names
-                    // upper-cased. A name typed in lower case therefore matches no row.
-                    command.Parameters.AddWithValue("@name", this.txt_Client_Name.Text);
+                    // The name is the key here, upper-cased as inserts store names.
+                    command.Parameters.AddWithValue("@name", this.txt_Client_Name.Text.ToUpper());
                     command.ExecuteNonQuery();
                     this.con.Close();
                     this.Display_Clients();
@@ -388,12 +384,19 @@ namespace WindowsFormsApplication1
 
         private void dataClientTable_DoubleClick(object sender, EventArgs e)
         {
-            // Two Yes answers are needed before the delete runs. The record deleted is the one
-            // whose ID is in the form fields, which the single click before this double-click has
-            // loaded.
+            // Two Yes answers are needed before the delete runs. The record deleted is the one in
+            // the form fields, which the single click before this double-click has loaded: by its
+            // ID from [Client], or, when the ID is empty, by its name from [Client2].
             if ((MessageBox.Show("Delete this record?", "Confirmation Message", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes) && (MessageBox.Show("Are sure you want to delete this record?", "Confirmation Message", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes))
             {
-                this.clietntDelete();
+                if (this.txt_Client_ID.Text.Equals(""))
+                {
+                    this.clietntDeleteAdulJunior();
+                }
+                else
+                {
+                    this.clietntDelete();
+                }
             }
         }
 
