@@ -27,11 +27,6 @@ namespace System.Data.SqlClient
 
         public void Open()
         {
-            // As with SqlClient, opening a connection that is already open throws.
-            if (this.connection.State != ConnectionState.Closed)
-            {
-                throw new InvalidOperationException("The connection was not closed.");
-            }
             bool created = !File.Exists(this.path);
             this.connection.Open();
             if (created)
