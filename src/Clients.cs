@@ -222,7 +222,13 @@ namespace WindowsFormsApplication1
                     sqlCommand.Parameters.AddWithValue("@category", this.comboCategory.Text.ToUpper());
                     // The key is upper-cased as the ID was when it was inserted.
                     sqlCommand.Parameters.AddWithValue("@id_number", this.txt_Client_ID.Text.ToUpper());
-                    sqlCommand.ExecuteNonQuery();
+                    if (sqlCommand.ExecuteNonQuery() == 0)
+                    {
+                        // No [Client] row has this ID, so the record is a [Client2] one given an
+                        // ID, and it is matched there by name.
+                        sqlCommand.CommandText = "Update [Client2] set id_number = @id_number, phone = @phone, work_place = @work_place, gender = @gender, category = @category where name = @name";
+                        sqlCommand.ExecuteNonQuery();
+                    }
                     this.con.Close();
                     this.Display_Clients();
                     this.Reseting();
@@ -266,8 +272,8 @@ namespace WindowsFormsApplication1
         }
 
         /// <summary>
-        /// Deletes from [Client] by the ID currently in the form. Deleting a [Client2] row goes
-        /// through clietntDeleteAdulJunior, which matches on the name.
+        /// Deletes from [Client] by the ID currently in the form. Deleting a [Client2] row with no ID
+        /// goes through clietntDeleteAdulJunior, which matches on the name.
         /// </summary>
         public void clietntDelete()
         {
@@ -278,7 +284,13 @@ namespace WindowsFormsApplication1
                 command.CommandType = CommandType.Text;
                 command.CommandText = "Delete from [Client] where id_number = @id_number";
                 command.Parameters.AddWithValue("@id_number", this.txt_Client_ID.Text);
-                command.ExecuteNonQuery();
+                if (command.ExecuteNonQuery() == 0)
+                {
+                    // A [Client2] record that was given an ID is deleted there by its name.
+                    command.CommandText = "Delete from [Client2] where name = @name";
+                    command.Parameters.AddWithValue("@name", this.txt_Client_Name.Text);
+                    command.ExecuteNonQuery();
+                }
                 this.con.Close();
                 // Reseting clears the fields and reloads the grid. The button text and
                 // Display_Clients calls that follow repeat what it has already done.
@@ -467,6 +479,7 @@ namespace WindowsFormsApplication1
             }
             catch (Exception)
             {
+                this.con.Close();
                 this.specificClientAdultJunior();
             }
         }

@@ -67,6 +67,12 @@ namespace WindowsFormsApplication1.Tests
             this.Find<Button>("btn_Save_Client").PerformClick();
             Assert.Equal(new[] { "TOM KID||888|LIB|MALE|JUNIOR" }, Rows("Client2"));
             Assert.Equal("Save", this.Find<Button>("btn_Save_Client").Text);
+            // Mono's combos keep their index through Reseting, so another row is loaded first.
+            this.ClickRow("JANE ROE");
+            this.ClickRow("TOM KID");
+            this.Find<MaskedTextBox>("txt_Client_ID").Text = "t7";
+            this.Find<Button>("btn_Save_Client").PerformClick();
+            Assert.Equal(new[] { "TOM KID|T7|888|LIB|MALE|JUNIOR" }, Rows("Client2"));
             Assert.Empty(this.boxes);
         }
 
@@ -96,12 +102,16 @@ namespace WindowsFormsApplication1.Tests
         public void DoubleClickDeletesAfterTwoYes_FromEitherTable_AndNoDeletesNothing()
         {
             this.SaveJaneAndTom();
+            this.Save("ann kid", "", "Female", "Junior");
+            this.ClickRow("TOM KID");
+            this.Find<MaskedTextBox>("txt_Client_ID").Text = "t7";
+            this.Find<Button>("btn_Save_Client").PerformClick();
             this.answers.Enqueue("No");
             this.ClickRow("JANE DOE");
             Raise(this.Find<DataGridView>("dataClientTable"), "OnDoubleClick", EventArgs.Empty);
             Assert.Single(this.boxes);
             Assert.Single(Rows("Client"));
-            foreach (string name in new[] { "JANE DOE", "TOM KID" })
+            foreach (string name in new[] { "JANE DOE", "TOM KID", "ANN KID" })
             {
                 this.answers.Enqueue("Yes");
                 this.answers.Enqueue("Yes");
@@ -111,7 +121,7 @@ namespace WindowsFormsApplication1.Tests
             Assert.Empty(Rows("Client"));
             Assert.Empty(Rows("Client2"));
             Assert.Empty(this.Grid());
-            Assert.Equal(5, this.boxes.Count);
+            Assert.Equal(7, this.boxes.Count);
         }
 
         [Fact]
