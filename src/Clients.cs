@@ -287,9 +287,9 @@ namespace WindowsFormsApplication1
                 if (command.ExecuteNonQuery() == 0)
                 {
                     // A [Client2] record that was given an ID is deleted there by its name.
-                    command.CommandText = "Delete from [Client2] where name = @name";
-                    command.Parameters.AddWithValue("@name", this.txt_Client_Name.Text);
-                    command.ExecuteNonQuery();
+                    this.con.Close();
+                    this.clietntDeleteAdulJunior();
+                    return;
                 }
                 this.con.Close();
                 // Reseting clears the fields and reloads the grid. The button text and
