@@ -273,9 +273,9 @@ namespace WindowsFormsApplication1
 
         /// <summary>
         /// Deletes from [Client] by the ID currently in the form. Deleting a [Client2] row with no ID
-        /// goes through clietntDeleteAdulJunior, which matches on the name.
+        /// goes through clientDeleteAdultJunior, which matches on the name.
         /// </summary>
-        public void clietntDelete()
+        public void clientDelete()
         {
             try
             {
@@ -288,7 +288,7 @@ namespace WindowsFormsApplication1
                 {
                     // A [Client2] record that was given an ID is deleted there by its name.
                     this.con.Close();
-                    this.clietntDeleteAdulJunior();
+                    this.clientDeleteAdultJunior();
                     return;
                 }
                 this.con.Close();
@@ -306,7 +306,7 @@ namespace WindowsFormsApplication1
             }
         }
 
-        public void clietntDeleteAdulJunior()
+        public void clientDeleteAdultJunior()
         {
             try
             {
@@ -403,11 +403,11 @@ namespace WindowsFormsApplication1
             {
                 if (this.txt_Client_ID.Text.Equals(""))
                 {
-                    this.clietntDeleteAdulJunior();
+                    this.clientDeleteAdultJunior();
                 }
                 else
                 {
-                    this.clietntDelete();
+                    this.clientDelete();
                 }
             }
         }
