@@ -1,7 +1,6 @@
 namespace WindowsFormsApplication1
 {
     using System;
-    using System.ComponentModel;
     using System.Data;
     using System.Data.SqlClient;
     using System.Windows.Forms;
