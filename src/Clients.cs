@@ -187,9 +187,9 @@ namespace WindowsFormsApplication1
                     this.Display_Clients();
                     this.Reseting();
                 }
-                catch (Exception exception2)
+                catch (Exception exception)
                 {
-                    MessageBox.Show(exception2.Message, "Confirmation Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show(exception.Message, "Confirmation Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     this.con.Close();
                 }
             }
@@ -388,7 +388,6 @@ namespace WindowsFormsApplication1
                 // Loading a row switches the form to edit mode, so Save then runs an update
                 // instead of an insert.
                 this.btn_Save_Client.Text = "Edit";
-                this.btn_Save_Client.Text = "Edit";
                 this.lbl_Message.Text = this.txt_Client_Name.Text + "'s information";
             }
         }
@@ -418,7 +417,7 @@ namespace WindowsFormsApplication1
 
         private void button3_Click(object sender, EventArgs e)
         {
-            base.WindowState = FormWindowState.Minimized;
+            this.WindowState = FormWindowState.Minimized;
         }
 
         private void label1_Click(object sender, EventArgs e)
