@@ -271,8 +271,9 @@ namespace WindowsFormsApplication1
         }
 
         /// <summary>
-        /// Deletes from [Client] by the ID currently in the form. Deleting a [Client2] row with no ID
-        /// goes through clientDeleteAdultJunior, which matches on the name.
+        /// Deletes from [Client] by the ID currently in the form. When no [Client] row has that ID,
+        /// the record is deleted from [Client2] through clientDeleteAdultJunior, which matches on the
+        /// name, as a [Client2] row with no ID is.
         /// </summary>
         public void clientDelete()
         {
